@@ -17,6 +17,7 @@ class Program {
         Print("bytes", new UserID(Raw));
         Print("stream", new UserID(new MemoryStream(Raw)));
         Print("copy", new UserID(FromString));
+        Console.WriteLine($"interpolated: {FromString}");
         try {
             new UserID(new byte[5]);
         } catch (InvalidIDException Error) {

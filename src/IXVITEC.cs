@@ -36,8 +36,8 @@ namespace DPFP.ID {
             return CBlob;
         }
         /// <summary>
-        /// Frees only the buffer. The blob's buffer field is not reset to zero, so calling this
-        /// twice on the same blob would free the same memory twice.
+        /// Frees the buffer and resets the blob's buffer field to zero, so a second call does
+        /// nothing and the blob can be filled again.
         /// </summary>
         public static void DeleteCBlob(DataBlob CBlob) {
             if (CBlob == null)
@@ -45,6 +45,7 @@ namespace DPFP.ID {
             if (CBlob.buffer == IntPtr.Zero)
                 return;
             System.Runtime.InteropServices.Marshal.FreeHGlobal(CBlob.buffer);
+            CBlob.buffer = IntPtr.Zero;
         }
     }
 }
@@ -276,7 +277,7 @@ namespace DPFP.ID {
         /// <summary>
         /// Initializes a new instance of the <see cref="UserID"/> class from stream.
         /// </summary>
-        /// <param name="Stream">Stream containing ID value. The first 32 bytes are read as the ID.</param>
+        /// <param name="Stream">Stream containing ID value. The next 32 bytes, from its current position, are read as the ID.</param>
         /// <exception cref="InvalidIDException">Thrown when ID is not valid.</exception>
         public UserID(Stream Stream) {
             // Stream.Null is rejected as well as null, because it always reports itself empty.
@@ -285,19 +286,16 @@ namespace DPFP.ID {
             // The reader is not disposed, so the caller's stream stays open. The stream's position
             // advances by the bytes read.
             BinaryReader Reader = new BinaryReader(Stream);
-            // This checks the total stream length, not the bytes left after the current position.
-            // A stream positioned near its end can pass this check and still supply fewer than 32
-            // bytes.
-            if (Reader.BaseStream.Length < _IDLengthInBytes)
-                ExceptionFactory.Throw(ErrorCodes.DPFP_E_FAILURE, DPFPIdResources.DPFPErrorMessage_InvalidStream);
             byte[] b = new byte[_IDLengthInBytes];
             try {
-                // Read may return fewer bytes than requested, and the count is ignored. Any bytes
-                // not read stay zero in b.
-                Reader.Read(b, 0, _IDLengthInBytes);
+                // ReadBytes keeps reading until it has 32 bytes or the stream ends, so it returns
+                // fewer only when fewer are left after the current position.
+                b = Reader.ReadBytes(_IDLengthInBytes);
             } catch (Exception Exception) {
                 ExceptionFactory.Throw(Exception, ErrorCodes.DPFP_E_FAILURE, DPFPIdResources.DPFPErrorMessage_InvalidStream);
             }
+            if (b.Length < _IDLengthInBytes)
+                ExceptionFactory.Throw(ErrorCodes.DPFP_E_FAILURE, DPFPIdResources.DPFPErrorMessage_InvalidStream);
             try {
                 _IDPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(_IDLengthInBytes);
                 System.Runtime.InteropServices.Marshal.Copy(b, 0, _IDPtr, _IDLengthInBytes);
@@ -330,7 +328,7 @@ namespace DPFP.ID {
         /// Returns a <see cref="string"/> representing the current UserID object.
         /// </summary>
         /// <returns>A new <see cref="string"/> instance containing user id string, or null if no ID is held.</returns>
-        public string ToString() {
+        public override string ToString() {
             if (_IDPtr == IntPtr.Zero)
                 return null;
             // The block is read back as 16 UTF-16 chars (32 / 2), matching the encoding of the

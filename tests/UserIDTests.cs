@@ -25,6 +25,7 @@ namespace DPFP.Tests {
         public void StringIsStoredAsUtf16InThirtyTwoBytes() {
             UserID Id = new UserID("ab");
             Assert.Equal("ab", Id.ToString());
+            Assert.Equal("ab", $"{Id}");
             byte[] Expected = new byte[32];
             Expected[0] = (byte)'a';
             Expected[2] = (byte)'b';
@@ -54,6 +55,9 @@ namespace DPFP.Tests {
             AssertError("Invalid stream.", () => new UserID((Stream)null));
             AssertError("Invalid stream.", () => new UserID(Stream.Null));
             AssertError("Invalid stream.", () => new UserID(new MemoryStream(new byte[31])));
+            Input.Position = 10;
+            AssertError("Invalid stream.", () => new UserID(Input));
+            Assert.Equal(Sequence(32), new UserID(new PieceStream(Sequence(32))).Bytes);
         }
 
         [Fact]
@@ -66,6 +70,15 @@ namespace DPFP.Tests {
         public void MessagesComeFromTheEmbeddedResources() {
             Assert.Equal("Invalid user ID.", DPFPIdResources.DPFPErrorMessage_InvalidID);
             Assert.Equal("User not found.", DPFPIdResources.DPFPErrorMessage_UserNotFound);
+        }
+
+        class PieceStream : MemoryStream {
+            public PieceStream(byte[] Bytes) : base(Bytes) {
+            }
+
+            public override int Read(byte[] Buffer, int Offset, int Count) {
+                return base.Read(Buffer, Offset, Math.Min(Count, 5));
+            }
         }
 
         class BrokenStream : MemoryStream {
@@ -96,6 +109,12 @@ namespace DPFP.Tests {
             Assert.Equal(Buffer, Blob.buffer);
             Assert.Equal(new byte[] { 1, 2, 3 }, Read(Blob));
             Assert.Equal(7u, Blob.type);
+            ID.Internals.DeleteCBlob(Blob);
+            Assert.Equal(IntPtr.Zero, Blob.buffer);
+            ID.Internals.DeleteCBlob(Blob);
+            ID.Internals.DataToDataBlob(new Data(new byte[] { 9 }), ref Blob, 8);
+            Assert.Equal(new byte[] { 9 }, Read(Blob));
+            Assert.Equal(8u, Blob.type);
             ID.Internals.DeleteCBlob(Blob);
         }
 
