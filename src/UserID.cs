@@ -18,7 +18,7 @@ namespace DPFP.ID {
         public static DataBlob DataToDataBlob(Data Data, ref DataBlob CBlob, uint DataType) {
             // Null data, zero size or missing bytes all return the blob untouched. The caller gets
             // back whatever buffer, length and type it passed in, with no error.
-            if ((object)Data == null)
+            if (Data == null)
                 return CBlob;
             if (Data.Size == 0)
                 return CBlob;
@@ -256,8 +256,7 @@ namespace DPFP.ID {
                 ExceptionFactory.Throw(ErrorCodes.DPFP_E_FAILURE, DPFPIdResources.DPFPErrorMessage_InvalidID);
             // UnicodeEncoding with default arguments is little-endian UTF-16 without a byte order
             // mark, so "ab" encodes to exactly 4 bytes.
-            UnicodeEncoding UnicodeEncoding = new UnicodeEncoding();
-            byte[] bID = UnicodeEncoding.GetBytes(ID);
+            byte[] bID = new UnicodeEncoding().GetBytes(ID);
             try {
                 _IDPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(_IDLengthInBytes);
                 byte[] b = new byte[_IDLengthInBytes];
